@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace PhotoAnalyzer
+{
+    public interface ICustomPropertiesProvider
+    {
+        /// <summary>
+        /// Supplies extra properties beyond the type's own members.
+        /// </summary>
+        IEnumerable<PropertyAccessor> GetProperties();
+    }
+
+}

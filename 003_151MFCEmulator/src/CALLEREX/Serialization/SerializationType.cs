@@ -1,0 +1,11 @@
+namespace CALLEREX.Serialization
+{
+    /// <summary>
+    /// Content is 0, the default for an unset field.
+    /// </summary>
+    public enum SerializationType
+    {
+        Content,
+        Reference
+    }
+}

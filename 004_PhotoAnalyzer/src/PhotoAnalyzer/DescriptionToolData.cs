@@ -1,0 +1,12 @@
+namespace PhotoAnalyzer
+{
+    /// <summary>
+    /// Holds no data and only has a public parameterless constructor.
+    /// </summary>
+    class DescriptionToolData
+    {
+        public DescriptionToolData()
+        {
+        }
+    }
+}
