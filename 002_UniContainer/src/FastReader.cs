@@ -93,6 +93,8 @@ namespace UniContainer
             {
                 switch (mDataType.ValueType)
                 {
+                    case ValueType.Bool:
+                        return mReader.ReadBoolArray(mDataType.ArrayLength);
                     case ValueType.UInt8:
                         return mReader.ReadUInt8Array(mDataType.ArrayLength);
                     case ValueType.Int8:
@@ -121,6 +123,8 @@ namespace UniContainer
             }
             switch (mDataType.ValueType)
             {
+                case ValueType.Bool:
+                    return mReader.ReadBool();
                 case ValueType.UInt8:
                     return mReader.ReadUInt8();
                 case ValueType.Int8:
@@ -179,10 +183,7 @@ namespace UniContainer
             }
             var dt = mReader.ReadUInt8();
             mDataType.ValueType = (ValueType)(dt & 127);
-            if ((dt & 128) != 0)
-            {
-                mDataType.IsArray = true;
-            }
+            mDataType.IsArray = (dt & 128) != 0;
             if (mDataType.IsArray)
             {
                 mDataType.ArrayLength = mReader.ReadLength();

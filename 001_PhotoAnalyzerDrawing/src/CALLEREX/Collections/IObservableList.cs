@@ -3,12 +3,6 @@ using System.Collections.Generic;
 
 namespace CALLEREX.Collections
 {
-    /// <summary>
-    /// Reports the start index and number of affected items.
-    /// </summary>
-    public delegate void ListItemsChangedHandler<T>(IObservableList<T> sender, int itemIndex, int itemsCount);
-    public delegate void ListItemsInsertHandler<T>(IObservableList<T> sender, int itemIndex, IList<T> items);
-
     public interface IObservableList<T>: IList<T>
     {
         /// <summary>

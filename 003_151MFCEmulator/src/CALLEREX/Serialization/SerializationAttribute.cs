@@ -7,7 +7,7 @@ namespace CALLEREX.Serialization
     /// Marker attribute with no data.
     /// </summary>
     [AttributeUsage(AttributeTargets.Property)]
-    class IdentifierAttribute : Attribute
+    public class IdentifierAttribute : Attribute
     {
         public IdentifierAttribute()
         {
