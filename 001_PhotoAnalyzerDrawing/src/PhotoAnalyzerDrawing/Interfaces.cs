@@ -51,6 +51,10 @@ namespace PhotoAnalyzerDrawing
         Perp = 0x10,
         Quad = 0x20,
         Inp_out = 0x40,
+        /// <summary>
+        /// Snapping of the block-connect tool: the inputs and outputs of blocks.
+        /// </summary>
+        Block = Inp_out,
     }
 
     public enum cLinearDimenisonType

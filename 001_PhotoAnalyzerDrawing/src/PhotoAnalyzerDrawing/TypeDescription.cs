@@ -18,6 +18,15 @@ namespace PhotoAnalyzerDrawing
                 Value = name;
             }
         }
+        [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
+        public class NodeName : Attribute
+        {
+            public String Value { get; private set; }
+            public NodeName(String name)
+            {
+                Value = name;
+            }
+        }
         /// <summary>
         /// Describes one registered type: its node name, an optional type-level converter, and the
         /// properties marked with PropertyName, keyed by their node names.

@@ -37,10 +37,10 @@ namespace PhotoAnalyzerDrawing
 
             var pen = args.GetSolidPen(mRectangle.Color);
 
-            SPointD P1 = args.DrawingToScreen(mRectangle.Location);
+            PointD P1 = args.DrawingToScreen(mRectangle.Location);
             // Size is stored as an offset from Location, so the opposite corner is Location +
             // Size. For example, Location (10,20) with Size (30,-5) gives a corner at (40,15).
-            SPointD P2 = args.DrawingToScreen(mRectangle.Location + mRectangle.Size);
+            PointD P2 = args.DrawingToScreen(mRectangle.Location + mRectangle.Size);
             var pt1 = P1.ToPointF();
             var pt2 = P2.ToPointF();
 

@@ -124,8 +124,8 @@ namespace PhotoAnalyzerDrawing
             mEnd = mStart = drawingLocation;
 
             mStage = __Stage.PlaceStart;
-            mAddMode = (ModifierKeys & Keys.Shift) == Keys.Shift;
-            mExcludeMode = (ModifierKeys & Keys.Control) == Keys.Control;
+            mAddMode = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
+            mExcludeMode = (Control.ModifierKeys & Keys.Control) == Keys.Control;
             mMouseDownScreenLocation = screenlocation;
             mDragStartLocation = drawingLocation;
             mDragLastLocation = drawingLocation;

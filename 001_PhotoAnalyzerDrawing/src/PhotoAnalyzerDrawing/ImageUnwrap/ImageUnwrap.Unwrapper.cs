@@ -19,11 +19,13 @@ namespace PhotoAnalyzerDrawing.ImageUnwrap
 
         /// <summary>Gets or sets source location.</summary>
         [PhotoAnalyzerDrawing.Xml.PropertyName("SourceLocation")]
+        [CALLEREX.Serialization.PropertyName("SourceLocation")]
         [System.ComponentModel.DefaultValue(typeof(PointD), "")]
         public PointD SourceLocation { get; set; }
 
         /// <summary>Gets or sets destination location.</summary>
         [PhotoAnalyzerDrawing.Xml.PropertyName("DestinationLocation")]
+        [CALLEREX.Serialization.PropertyName("DestinationLocation")]
         [System.ComponentModel.DefaultValue(typeof(PointD), "")]
         public PointD DestinationLocation { get; set; }
 
