@@ -1,7 +1,7 @@
 using CALLEREX;
 using CALLEREX.Description;
 using CALLEREX.Serialization;
-using _151_MFC_Emulator;
+using PhotoAnalyzerDrawing;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,16 +13,6 @@ using System.Xml.Linq;
 
 namespace PhotoAnalyzer
 {
-    /// <summary>
-    /// Holds a from/to span and its size.
-    /// </summary>
-    public class Content_Range
-    {
-        public UInt32 from;
-        public UInt32 to;
-        public UInt32 size;
-    }
-
     /// <summary>
     /// Only name, address and size are serialized; the file bytes field is left out of the XML.
     /// </summary>
@@ -97,6 +87,15 @@ namespace PhotoAnalyzer
 
         public static void SaveProjectToString(string projectName, CALLEREX.Logic logic, List<SfsFile> fs, bool zip_file = false)
         {
+            SaveProjectToString(projectName, logic, null, fs, zip_file);
+        }
+
+        /// <summary>
+        /// As above, with the drawing (projectData) as a fourth file; a null projectData leaves it
+        /// out.
+        /// </summary>
+        public static void SaveProjectToString(string projectName, CALLEREX.Logic logic, ProjectData projectData, List<SfsFile> fs, bool zip_file = false)
+        {
             string filename = System.IO.Path.GetFileNameWithoutExtension(projectName);
             // GetFileNameWithoutExtension returns null only for null input, so a null name falls
             // back to the temp project name.
@@ -108,6 +107,10 @@ namespace PhotoAnalyzer
             // sector-aligned sizes.
             fs?.Add(CreateFile(project.ProfileFile, __ProfileToXmlString(logic.ProfileDescription), ref pointer));
             fs?.Add(CreateFile(project.SchemeFile, __SchemeToXmlString(logic), ref pointer));
+            if (projectData != null)
+            {
+                fs?.Add(CreateFile(project.DrawingFile, __XElementToStringWithDeclaration(Serializer.SerializeObject(projectData)), ref pointer));
+            }
             fs?.Add(CreateFile(filename + Constants.ProjectExtension, __ProjectDescrToXmlString(project), ref pointer));
 
             if (zip_file)
@@ -116,7 +119,40 @@ namespace PhotoAnalyzer
             }                
         }
 
+        /// <summary>
+        /// Writes a ".mfc" file (Zip: one archive of the project files) or a ".mfcprj" file with the
+        /// other project files beside it (Simple).
+        /// </summary>
+        public static void SaveProject(string projectName, ProjectFileType fileType, Logic logic, ProjectData projectData)
+        {
+            List<SfsFile> fs = new List<SfsFile>();
+            SaveProjectToString(projectName, logic, projectData, fs, fileType == ProjectFileType.Zip);
+
+            if (fileType == ProjectFileType.Zip)
+            {
+                File.WriteAllBytes(projectName, fs[0].file);
+            }
+            else
+            {
+                string dir = Path.GetDirectoryName(Path.GetFullPath(projectName));
+                foreach (var file in fs)
+                {
+                    File.WriteAllBytes(Path.Combine(dir, file.filename), file.file);
+                }
+            }
+        }
+
         public static void LoadProject(string projectName, out Logic logic, out ProfileDescription desc)
+        {
+            ProjectData projectData;
+            LoadProject(projectName, out logic, out projectData, out desc);
+        }
+
+        /// <summary>
+        /// The drawing objects come back joined to the loaded logic's entities and links. A project
+        /// without a drawing file gives an empty drawing.
+        /// </summary>
+        public static void LoadProject(string projectName, out Logic logic, out ProjectData projectData, out ProfileDescription desc)
         {
             var fi = new FileInfo(projectName);
             // Profile and scheme paths are resolved next to the project file.
@@ -124,6 +160,25 @@ namespace PhotoAnalyzer
             desc = PhotoAnalyzerDrawing.MfcProfileSaverLoader.LoadProfileFromFile(fi.Directory + "\\" + project.ProfileFile);
             // The profile is loaded first because scheme entities are built from its entity types.
             logic = PhotoAnalyzerDrawing.MfcProfileSaverLoader.TryInitLogic(fi.Directory + "\\" + project.SchemeFile, desc);
+
+            string drawingPath = project.DrawingFile == null ? null : Path.Combine(fi.DirectoryName, project.DrawingFile);
+            projectData = drawingPath != null && File.Exists(drawingPath)
+                ? (ProjectData)Serializer.DeserializeObject(XElement.Load(drawingPath), new SerializerDependecyResolver())
+                : new ProjectData();
+
+            foreach (var o in projectData.DrawingObjects)
+            {
+                if (o is cDrawingLineForBlock line)
+                {
+                    line.Link = logic.Link(line.LinkId);
+                    line.From.Line = line;
+                    line.To.Line = line;
+                }
+                if (o is cDrawingBlock block)
+                {
+                    block.Entity = logic.Entity(block.EntityId);
+                }
+            }
         }
 
         private static void ZipFs(List<SfsFile> fs, string fname)

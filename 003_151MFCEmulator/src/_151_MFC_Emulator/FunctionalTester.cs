@@ -4,6 +4,7 @@ using System.Text;
 using System.Threading;
 using System.IO;
 using System.Xml.Serialization;
+using PhotoAnalyzer;
 
 namespace _151_MFC_Emulator
 {

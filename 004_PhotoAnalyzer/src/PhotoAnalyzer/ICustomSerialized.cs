@@ -21,6 +21,11 @@ namespace PhotoAnalyzer
         /// Looks up an object this one refers to by its ID and type.
         /// </summary>
         ICustomSerialized GetObject(Guid itemID, Type itemType);
+
+        /// <summary>
+        /// Every object of the given type that a reference may point to.
+        /// </summary>
+        IEnumerable<Object> GetObjectsOfType(Type itemType);
     }
 
     internal static class CustomDeserializer

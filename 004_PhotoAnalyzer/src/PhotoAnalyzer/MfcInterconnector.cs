@@ -15,7 +15,7 @@ using CALLEREX.UniSerialization;
 
 namespace PhotoAnalyzer
 {
-    internal class MfcInterconnector
+    public class MfcInterconnector
     {
         public static class Configuration
         {
@@ -49,6 +49,7 @@ namespace PhotoAnalyzer
         public enum Result
         {
             Ok,
+            DoneSuccessfully = Ok,
             Error,
             DoneWithErrors,
             FirmwareUpdateAborted,

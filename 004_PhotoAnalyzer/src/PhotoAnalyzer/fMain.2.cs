@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using PhotoAnalyzerDrawing;
-using PhotoAnalyzerDrawing.Direction;
 using PhotoAnalyzerDrawing.ImageUnwrap;
 
 namespace PhotoAnalyzer

@@ -16,7 +16,6 @@ using System.Xml.Linq;
 
 using CALLEREX;
 using PhotoAnalyzerDrawing;
-using PhotoAnalyzerDrawing.Entities;
 using PhotoAnalyzerDrawing.ImageUnwrap;
 using PhotoAnalyzerDrawing.Xml;
 using WellaDor;

@@ -156,8 +156,8 @@ namespace CALLEREX.UniSerialization
                 UInt32 id = 0;
 
                 // Unknown tags are skipped without reading their data, and the loop stops at
-                // EndOfTag.
-                while ((Tag.EndOfTag != tag))
+                // Tag.None (the reader's end of a node).
+                while ((Tag.None != tag))
                 {
                     switch (tag)
                     {
@@ -196,7 +196,7 @@ namespace CALLEREX.UniSerialization
                 fs.OpenNode();
                 tag = fs.ReadNode();
 
-                while ((Tag.EndOfTag != tag))
+                while ((Tag.None != tag))
                 {
                     // Nodes other than Property are ignored.
                     if (tag == Tag.Property)

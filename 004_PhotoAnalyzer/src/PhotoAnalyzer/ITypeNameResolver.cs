@@ -1,0 +1,11 @@
+using System;
+
+namespace PhotoAnalyzer
+{
+    internal interface ITypeNameResolver
+    {
+        String GetNameByType(Type type);
+
+        Type GetTypeByName(String name);
+    }
+}
