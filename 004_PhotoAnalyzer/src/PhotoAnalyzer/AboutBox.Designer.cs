@@ -79,7 +79,7 @@ namespace PhotoAnalyzer
             this.textBoxDescription.Multiline = true;
             this.textBoxDescription.Name = "textBoxDescription";
             this.textBoxDescription.ReadOnly = true;
-            this.textBoxDescription.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.textBoxDescription.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.textBoxDescription.Size = new System.Drawing.Size(336, 90);
             this.textBoxDescription.TabIndex = 4;
             this.textBoxDescription.TabStop = false;

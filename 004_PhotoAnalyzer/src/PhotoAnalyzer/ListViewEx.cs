@@ -76,7 +76,13 @@ namespace PhotoAnalyzer
             if (cell.Right > ClientSize.Width)
                 cell.Width = ClientSize.Width - cell.Left;
 
-            editor.Bounds = cell;
+            // The editor is placed over the cell in the list's container: a child of the list
+            // itself would lie under the list's item area where that area is a window of its own
+            // (Mono), and would not be seen.
+            if (Parent != null && editor.Parent != Parent)
+                editor.Parent = Parent;
+            editor.Font = Font;
+            editor.Bounds = editor.Parent == this ? cell : editor.Parent.RectangleToClient(RectangleToScreen(cell));
             if (!(editor is ListControl) && subItem < item.SubItems.Count)
                 editor.Text = item.SubItems[subItem].Text;
 

@@ -33,7 +33,8 @@ namespace PhotoAnalyzer
                 dlg.Filter = Filter;
                 dlg.FilterIndex = 1;
 
-                dlg.AddExtension = true;
+                // The extension is added below: a dialog may add only the last part of it (".gz").
+                dlg.AddExtension = false;
                 dlg.CheckPathExists = true;
                 dlg.OverwritePrompt = true;
                 dlg.ValidateNames = true;

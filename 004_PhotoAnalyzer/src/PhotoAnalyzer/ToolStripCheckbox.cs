@@ -16,6 +16,7 @@ namespace PhotoAnalyzer
             : base(new CheckBox())
         {
             CheckBox chk = (CheckBox)Control;
+            chk.AutoSize = true;
             chk.BackColor = Color.Transparent;
             chk.CheckedChanged += CheckBox_CheckedChanged;
         }

@@ -191,6 +191,7 @@ namespace PhotoAnalyzer
 			listView1.View = View.LargeIcon;
 			listView1.LabelWrap = true;
 			listView1.ItemDrag += ListView1_ItemDrag;
+			listView1.ItemSelectionChanged += ListView1_ItemSelectionChanged;
 			listView1.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) {
 					listView1.SelectedIndices.Clear();
 				} };
@@ -637,7 +638,7 @@ namespace PhotoAnalyzer
 			{
 				// The description is replaced before the save runs; if SaveProject throws, the
 				// name and type still point to the new file.
-				mPrjDescr = new ProjectDescription(null,
+				mPrjDescr = new ProjectDescription(mPrjDescr.Profile,
 					projectFileType, newProjectName, false);
 				__UpdateCaption();
 
