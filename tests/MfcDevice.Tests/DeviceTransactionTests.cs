@@ -122,11 +122,16 @@ namespace MfcDevice.Tests
                 var settings = read.Args.DeviceSettings;
                 Assert.Equal((ushort)80, settings["Network::Port"].Parameter);
 
+                Assert.Equal(1, ((EnumProperty)settings["System::LogLevel"]).Index);
+
                 settings["Network::Port"].Parameter = (ushort)8080;
+                ((EnumProperty)settings["System::LogLevel"]).Index = 2;
                 Assert.Equal(Result.Ok, Run(ic => ic.SetConfiguration(Ip, device.Port, settings)).Args.Result);
 
                 var reread = Run(ic => ic.GetConfiguration(Ip, device.Port));
                 Assert.Equal((ushort)8080, reread.Args.DeviceSettings["Network::Port"].Parameter);
+                // The readout sets the value; the list shows the option at Index.
+                Assert.Equal(2, ((EnumProperty)reread.Args.DeviceSettings["System::LogLevel"]).Index);
             }
         }
 

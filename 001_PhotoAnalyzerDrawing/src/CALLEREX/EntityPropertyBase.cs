@@ -72,8 +72,9 @@ namespace CALLEREX
             }
             set
             {
-                // Setting Parameter directly does not update Index, so the two can disagree.
+                // Index follows the option that holds the value (-1 when none does).
                 mParameter = value;
+                mIndex = (Description as EnumPropertyDescription).EnumType.FindOptionIndex(Convert.ToUInt32(value));
             }
         }
 
