@@ -89,7 +89,7 @@ namespace CALLEREX
                 // and fail in the list indexer.
                 if (value >= desc.EnumType.Options.Count) { return; }
                 mIndex = value;
-                Parameter = desc.EnumType.Options[mIndex].Value;
+                mParameter = desc.EnumType.Options[mIndex].Value;
             }
         }
 
