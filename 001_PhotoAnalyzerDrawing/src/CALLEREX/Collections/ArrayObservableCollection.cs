@@ -24,8 +24,8 @@ namespace CALLEREX.Collections
 			}
 			set
 			{
-				// Nulls are rejected, so IndexOf can call Equals on stored items without a null
-				// check.
+				// Nulls are rejected here; IndexOf still checks stored items for null, since
+				// Insert accepts them.
 				if(value == null)
 				{
 					throw new ArgumentNullException(InvalidTypeMessage("value"));
@@ -219,7 +219,7 @@ namespace CALLEREX.Collections
 
 			for(int i = 0; i < mItems.Length; ++i)
 			{
-				if(mItems[i].Equals(item))
+				if(mItems[i] != null && mItems[i].Equals(item))
 				{
 					return i;
 				}
