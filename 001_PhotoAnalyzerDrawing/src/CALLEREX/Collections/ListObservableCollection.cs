@@ -35,7 +35,7 @@ namespace CALLEREX.Collections
 					throw new ArgumentNullException(InvalidTypeMessage("value"));
 				}
 
-				if(mItems[index].Equals(value))
+				if(EqualityComparer<T>.Default.Equals(mItems[index], value))
 				{
 					return;
 				}
@@ -205,7 +205,7 @@ namespace CALLEREX.Collections
 
 			for(int i = 0; i < mCount; ++i)
 			{
-				if(mItems[i].Equals(item))
+				if(EqualityComparer<T>.Default.Equals(mItems[i], item))
 				{
 					return i;
 				}
