@@ -89,7 +89,7 @@ namespace CALLEREX
         private uint Calc(uint initialValue, byte value)
         {
             if (mMode == CrcMode.MSBtoLSB)
-                return ((initialValue << 8) ^ mTable[(value ^ ((int)(initialValue >> mSize - 8))) & 0xFF]);
+                return ((initialValue << 8) ^ mTable[(value ^ ((int)(initialValue >> mSize - 8))) & 0xFF]) & (0xFFFFFFFFu >> (32 - mSize));
             else
                 return ((initialValue >> 8) ^ mTable[(value ^ (int)initialValue) & 0xFF]);
         }
