@@ -13,7 +13,7 @@ namespace CALLEREX
     {
         public BaseDescription mDescription;
 
-        public virtual BaseDescription Description { get; set; }
+        public virtual BaseDescription Description { get { return mDescription; } set { mDescription = value; } }
 
         public List<EntityPropertyBase> Properties = new List<EntityPropertyBase>();
 

@@ -15,12 +15,11 @@ namespace CALLEREX
     public class PropertyKeeper
     {
         /// <summary>
-        /// Backing field for Description; the base Description property does not use it, only
-        /// Entity overrides Description to read and write it.
+        /// Backing field for Description.
         /// </summary>
         public CALLEREX.Description.BaseDescription mDescription;
 
-        public virtual CALLEREX.Description.BaseDescription Description { get; set; }
+        public virtual CALLEREX.Description.BaseDescription Description { get { return mDescription; } set { mDescription = value; } }
 
         public List<EntityPropertyBase> Properties = new List<EntityPropertyBase>();
 
