@@ -84,7 +84,7 @@ namespace PhotoAnalyzer
             // GetGetMethod returns only a public getter; a property whose getter is not public
             // makes this build fail.
             mFunc = BuildGetAccessor(mPropertyInfo.GetGetMethod());
-            if (mPropertyInfo.CanWrite)
+            if (mPropertyInfo.GetSetMethod() != null)
             {
                 mAction = BuildSetAccessor(mPropertyInfo.GetSetMethod());
             }
@@ -223,7 +223,7 @@ namespace PhotoAnalyzer
             mPropertyType = propertyInfo.PropertyType;
             mName = propertyInfo.GetDisplayName();
             mGetter = BuildGetAccessor(propertyInfo.GetGetMethod());
-            if (propertyInfo.CanWrite)
+            if (propertyInfo.GetSetMethod() != null)
             {
                 mSetter = BuildSetAccessor(propertyInfo.GetSetMethod());
             }
@@ -251,14 +251,20 @@ namespace PhotoAnalyzer
             accessor.mName = propertyName;
             if (setMethod != null)
             {
-                // Only the delegate's MethodInfo is compiled; its Target is dropped, so for
-                // instance methods the object passed to GetValue or SetValue is used as the
-                // receiver.
-                accessor.mSetter = BuildSetAccessor(setMethod.Method);
+                // For instance methods the object passed to GetValue or SetValue is used as the
+                // receiver when it is of the method's declaring type; otherwise the delegate
+                // itself is invoked.
+                var setter = setMethod.Method.IsStatic ? null : BuildSetAccessor(setMethod.Method);
+                accessor.mSetter = (o, v) =>
+                {
+                    if (setter != null && setMethod.Method.DeclaringType.IsInstanceOfType(o)) setter(o, v);
+                    else setMethod((TVALUE)v);
+                };
             }
             if (getMethod != null)
             {
-                accessor.mGetter = BuildGetAccessor(getMethod.Method);
+                var getter = getMethod.Method.IsStatic ? null : BuildGetAccessor(getMethod.Method);
+                accessor.mGetter = o => (getter != null && getMethod.Method.DeclaringType.IsInstanceOfType(o)) ? getter(o) : (object)getMethod();
             }
 
             accessor.InitRecent();
@@ -272,11 +278,17 @@ namespace PhotoAnalyzer
             accessor.mName = propertyName;
             if (setMethod != null)
             {
-                accessor.mSetter = BuildSetAccessor(setMethod.Method);
+                var setter = setMethod.Method.IsStatic ? null : BuildSetAccessor(setMethod.Method);
+                accessor.mSetter = (o, v) =>
+                {
+                    if (setter != null && setMethod.Method.DeclaringType.IsInstanceOfType(o)) setter(o, v);
+                    else setMethod((Int32)v);
+                };
             }
             if (getMethod != null)
             {
-                accessor.mGetter = BuildGetAccessor(getMethod.Method);
+                var getter = getMethod.Method.IsStatic ? null : BuildGetAccessor(getMethod.Method);
+                accessor.mGetter = o => (getter != null && getMethod.Method.DeclaringType.IsInstanceOfType(o)) ? getter(o) : (object)getMethod();
             }
 
             // InitRecent runs first so the string list then sets EnumValues; int is not an enum,
