@@ -127,12 +127,12 @@ namespace PhotoAnalyzerDrawing
 		public static MatrixD operator *(MatrixD a, MatrixD b)
 		{
 			MatrixD result = MatrixD.Identity;
-			result.mV0 = b.mV0 * a.mV0 + b.mV1 * a.mV2;
-			result.mV1 = b.mV0 * a.mV1 + b.mV1 * a.mV3;
-			result.mV2 = b.mV2 * a.mV0 + b.mV3 * a.mV2;
-			result.mV3 = b.mV2 * a.mV1 + b.mV3 * a.mV3;
-			result.mV4 = b.mV4 * a.mV0 + b.mV5 * a.mV2 + a.mV4;
-			result.mV5 = b.mV4 * a.mV1 + b.mV5 * a.mV3 + a.mV5;
+			result.mV0 = a.mV0 * b.mV0 + a.mV1 * b.mV2;
+			result.mV1 = a.mV0 * b.mV1 + a.mV1 * b.mV3;
+			result.mV2 = a.mV2 * b.mV0 + a.mV3 * b.mV2;
+			result.mV3 = a.mV2 * b.mV1 + a.mV3 * b.mV3;
+			result.mV4 = a.mV0 * b.mV4 + a.mV1 * b.mV5 + a.mV4;
+			result.mV5 = a.mV2 * b.mV4 + a.mV3 * b.mV5 + a.mV5;
 			return result;
 		}
 
