@@ -127,6 +127,18 @@ namespace PhotoAnalyzerDrawing.Tests
         }
 
         [Fact]
+        public void Xml_serialization_works_after_an_expression_was_compiled()
+        {
+            // A compiled expression leaves a dynamic assembly in the domain, which has no exported types.
+            System.Linq.Expressions.Expression.Lambda<System.Func<int>>(System.Linq.Expressions.Expression.Constant(1)).Compile()();
+            var circle = new cDrawingCircle { Center = P(1.5, -2), Radius = 3 };
+            var xml = Xml.Serialization.SerializeObject(circle);
+            var back = Assert.IsType<cDrawingCircle>(Xml.Serialization.DeserializeObject(XElement.Parse(xml.ToString())));
+            Assert.Equal(P(1.5, -2), back.Center);
+            Assert.Equal(3.0, back.Radius);
+        }
+
+        [Fact]
         public void Point_text_form_of_the_unwrap_editor_is_read()
         {
             var c = new PointDConverter();

@@ -37,7 +37,7 @@ namespace PhotoAnalyzerDrawing
                     var typesByTypes = new Dictionary<Type, TypeDescription>();
 
                     // concat of all assemblies assignations
-                    var assembliesExportedTypes = AppDomain.CurrentDomain.GetAssemblies().SelectMany(domainAssembly => domainAssembly.GetExportedTypes(), (domainAssembly, assemblyType) => new { domainAssembly, assemblyType });
+                    var assembliesExportedTypes = AppDomain.CurrentDomain.GetAssemblies().Where(domainAssembly => !domainAssembly.IsDynamic).SelectMany(domainAssembly => domainAssembly.GetExportedTypes(), (domainAssembly, assemblyType) => new { domainAssembly, assemblyType });
                     // remove all abstract types
                     var assembliesTypes = assembliesExportedTypes.Where(a => a.assemblyType.IsAbstract == false);
                     // extract all types from this assemblies

@@ -44,7 +44,7 @@ namespace CALLEREX.Serialization
                 if (mTypesByNames != null && mTypesByTypes != null) return;
                 Dictionary<string, TypeSerializer> newTypesNames = new Dictionary<string, TypeSerializer>();
                 Dictionary<Type, TypeSerializer> newTypesTypes = new Dictionary<Type, TypeSerializer>();
-                Type[] tt = AppDomain.CurrentDomain.GetAssemblies().SelectMany(domainAssembly => domainAssembly.GetExportedTypes(), (domainAssembly, assemblyType) => new { domainAssembly, assemblyType }).Where(c => !c.assemblyType.IsAbstract).Select(c => c.assemblyType).ToArray();
+                Type[] tt = AppDomain.CurrentDomain.GetAssemblies().Where(domainAssembly => !domainAssembly.IsDynamic).SelectMany(domainAssembly => domainAssembly.GetExportedTypes(), (domainAssembly, assemblyType) => new { domainAssembly, assemblyType }).Where(c => !c.assemblyType.IsAbstract).Select(c => c.assemblyType).ToArray();
                 foreach (Type t in tt)
                 {
                     string nn = TypeSerializer.GetNodeName(t);
