@@ -41,8 +41,8 @@ namespace PhotoAnalyzerDrawing
 			}
 			set
 			{
-                // The check reads the current field, not the incoming value.
-                if ( mStartAngle < 0 )
+                // The check reads the incoming value.
+                if ( value < 0 )
                 {
                     throw new System.ArgumentOutOfRangeException( "value" , "StartAngle of arc must be in [0..360) range" ) ;
                 }
@@ -62,8 +62,8 @@ namespace PhotoAnalyzerDrawing
 			}
 			set
 			{
-                // The check reads the current field, not the incoming value.
-                if ( mSweepAngle < -360 || mSweepAngle > 360 )
+                // The check reads the incoming value.
+                if ( value < -360 || value > 360 )
                 {
                     throw new System.ArgumentOutOfRangeException( "value" , "SweepAngle of arc must be in [-360..+360] range" ) ;
                 }
