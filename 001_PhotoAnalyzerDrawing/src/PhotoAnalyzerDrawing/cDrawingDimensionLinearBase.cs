@@ -308,7 +308,7 @@ namespace PhotoAnalyzerDrawing
 
             if (count > 0)
             {
-                OnObjectChanged();
+                OnBoundsChanged();
             }
             // Always reports success, even when no point moved.
             return true;
