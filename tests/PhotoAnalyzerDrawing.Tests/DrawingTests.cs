@@ -96,6 +96,7 @@ namespace PhotoAnalyzerDrawing.Tests
             Assert.Equal(new[] { line.Link }, logic.LinkCollection);
             Assert.Equal(-75, line.Points[0].X);
             Assert.Equal(75, line.Points[line.Points.Count - 1].X);
+            Assert.Equal(-75, line.Bounds.X);
 
             // pointer: click selects A, a drag of 100 px moves it 50 units, the link follows
             d.SnappingType = SnapType.None;
@@ -110,6 +111,7 @@ namespace PhotoAnalyzerDrawing.Tests
             Assert.Equal(new PointD(-75, -40), a.Location);
             d.Paint();
             Assert.Equal(-25, line.Points[0].X);
+            Assert.Equal(-25, line.Bounds.X); // the bounds follow the moved end
 
             // deleting A takes its link with it, in the drawing and in the logic
             int beforeDelete = before;

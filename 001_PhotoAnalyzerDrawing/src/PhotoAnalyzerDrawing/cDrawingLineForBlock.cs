@@ -328,6 +328,7 @@ namespace PhotoAnalyzerDrawing
 					throw new ArgumentException("invalid control point index");
 				mPoints[pt.Index].Location = kv.Value;
 			}
+			mUpdateBounds = true;
 			OnObjectChanged();
 			return true;
 		}
@@ -431,6 +432,7 @@ namespace PhotoAnalyzerDrawing
 
 		private void PerformControlPointChanged(ControlPoint p)
 		{
+			mUpdateBounds = true;
 			Drawing?.PerformDrawingObjectChanged(this);
 		}
 		private void PerformControlPointSelectedChanged(ControlPoint p)
