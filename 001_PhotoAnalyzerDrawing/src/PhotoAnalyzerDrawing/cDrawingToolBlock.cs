@@ -53,17 +53,18 @@ namespace PhotoAnalyzerDrawing
         }
 
         /// <summary>
-        /// Commits only when the origin comparisons below hold; otherwise the rectangle is dropped.
+        /// Commits only when the size checks below hold; otherwise the rectangle is dropped.
         /// Either way a fresh rectangle starts.
         /// </summary>
         public override void Flush()
         {
             if (mStage == _Stage.PlaceSize)
             {
-                // These checks compare Location against Size, that is a point against an offset.
-                if (mRectangle.Location.X < mRectangle.Size.X)
+                // These checks require a non-zero width and height: cDrawingBlock keeps Size at
+                // least MinSize, so only a block that was never sized is dropped.
+                if (mRectangle.Size.X != 0)
                 {
-                    if (mRectangle.Location.Y > mRectangle.Size.Y)
+                    if (mRectangle.Size.Y != 0)
                     {
                         Drawing?.DrawingObjects.Add(mRectangle);
                         OnDone();
