@@ -40,13 +40,14 @@ namespace PhotoAnalyzerDrawing
         {
             // The change is bracketed by the before and after data-changed events so that
             // listeners see a single change.
-            if (Drawing == null) return;
+            if (Drawing == null || mRectangle == null) return;
 
             Drawing.EmitBeforeDataChangedEvent();
             Drawing.DrawingObjects.Add(mRectangle);
             // Both the drawing object and its logic entity are registered; they are created
             // together when the block is started.
             Drawing.Logic.AddEntity(mRectangle.Entity);
+            mRectangle = null;
 
             OnDone();
 
