@@ -79,7 +79,7 @@ namespace UniContainer
 
         private void __Resize(int size)
         {
-            mOutputBuffer.Resize(mPosition + size);
+            if (mPosition + size > mOutputBuffer.Length) mOutputBuffer.Resize(mPosition + size);
         }
     }
 }
