@@ -379,7 +379,7 @@ namespace CALLEREX.Serialization
             Type[] ti = propertyInfo.PropertyType.GetInterfaces();
             mObservableListType = GetObservableListInterface(propertyInfo.PropertyType);
             mObservablePropertyType = GetObservablePropertyType(propertyInfo.PropertyType);
-            mListType = propertyInfo.PropertyType.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IList<>));
+            mListType = propertyInfo.PropertyType.IsGenericType && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) ? propertyInfo.PropertyType : propertyInfo.PropertyType.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IList<>));
             mIsArray = propertyInfo.PropertyType.IsArray;
             mIsStruct = propertyInfo.PropertyType.IsValueType && !propertyInfo.PropertyType.IsPrimitive;
             mIsClass = !propertyInfo.PropertyType.IsValueType;
