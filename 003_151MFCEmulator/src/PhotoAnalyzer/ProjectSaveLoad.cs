@@ -74,6 +74,7 @@ namespace PhotoAnalyzer
             SfsFile sfsfile = new SfsFile();
             uint sizef = (uint)Encoding.UTF8.GetByteCount(file);
 
+            sfsfile.address = address_ptr;
             sfsfile.size = sizef;
             sfsfile.filename = name;
             // Rounds up to whole sectors: 100 becomes 4096, 5000 becomes 8192, 4096 stays 4096.
