@@ -90,9 +90,12 @@ namespace UniContainer
 
         void __Resize(int size)
         {
-            // Resize sets the buffer Length to the write end, so seeking back and then writing
-            // shortens Length to the last byte written.
-            mOutputBuffer.Resize(mPosition + size);
+            // Resize sets the buffer Length to the write end, so it is only called when the write
+            // end lies past the current Length.
+            if (mPosition + size > mOutputBuffer.Length)
+            {
+                mOutputBuffer.Resize(mPosition + size);
+            }
         }
 
         public int Position 
