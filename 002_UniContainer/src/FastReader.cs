@@ -53,6 +53,8 @@ namespace UniContainer
             {
                 __SkipChildren();
             }
+            mSkipChildrenRequired = true;
+            __SkipChildren();
         }
 
         public T ReadNode()

@@ -48,6 +48,8 @@ namespace UniContainer {
       if (mSkipChildrenRequired) {
         __SkipChildren();
       }
+      mSkipChildrenRequired = true;
+      __SkipChildren();
     }
 
     public T ReadNode()
