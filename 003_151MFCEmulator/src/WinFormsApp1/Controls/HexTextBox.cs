@@ -136,7 +136,7 @@ namespace WinFormsApp1.Controls
 
                 // Pasted text is wrapped in delimiters; the Text setter then drops the empty
                 // parts.
-                String res = start + '-' + str + '-' + end;
+                String res = start + this.Delimiter + str + this.Delimiter + end;
 
                 this.Text = res;
             }
