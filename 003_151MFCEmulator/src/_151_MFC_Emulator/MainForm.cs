@@ -277,6 +277,9 @@ namespace _151_MFC_Emulator
     // ------------------------------------------------
     private void __OnCoreConfigurationUpdate(MfcConfiguration cfg)
     {
+      if (mFormClosing)
+        return;
+
       Invoke(new MethodInvoker(() =>
       {
         __UpdatePortConfiguration(cfg);
@@ -370,6 +373,9 @@ namespace _151_MFC_Emulator
                                       {
                                         // Tester messages are marshalled to the UI thread before
                                         // being written to the output box.
+                                        if (mFormClosing)
+                                          return;
+
                                         Invoke(new MethodInvoker(() =>
                                         {
                                           __Output(result, true);
@@ -378,6 +384,9 @@ namespace _151_MFC_Emulator
 
       mFuncTester.OnTestDoneEvent   += () =>
                                       {
+                                        if (mFormClosing)
+                                          return;
+
                                         Invoke(new MethodInvoker(() =>
                                         {
                                           // Stopping the core on test completion raises the

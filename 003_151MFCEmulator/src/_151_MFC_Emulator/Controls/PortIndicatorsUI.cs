@@ -255,17 +255,27 @@ namespace _151_MFC_Emulator.Controls
           // The 250 ms sleep sets how long an indicator stays lit before all of them go dark
           // together.
           System.Threading.Thread.Sleep(250);
-          this.Invoke(new MethodInvoker(() => {
-            foreach(var c in mInPortIndicators.indicators) (c as InPortIndicatorUI).IsOn = false;
-            foreach(var c in mInOutPortIndicators.indicators) {
-              (c as InOutPortIndicatorUI).IsInputOn = false;
-              (c as InOutPortIndicatorUI).IsOutputOn = false;
+          try {
+            this.Invoke(new MethodInvoker(() => {
+              foreach(var c in mInPortIndicators.indicators) (c as InPortIndicatorUI).IsOn = false;
+              foreach(var c in mInOutPortIndicators.indicators) {
+                (c as InOutPortIndicatorUI).IsInputOn = false;
+                (c as InOutPortIndicatorUI).IsOutputOn = false;
+              }
+              foreach(var c in mOtherPortIndicators.indicators) {
+                (c as InOutPortIndicatorUI).IsInputOn = false;
+                (c as InOutPortIndicatorUI).IsOutputOn = false;
+              }
+            }));
+          }
+          catch(System.ObjectDisposedException) {
+            return;
+          }
+          catch(System.InvalidOperationException) {
+            if(this.IsDisposed || this.Disposing) {
+              return;
             }
-            foreach(var c in mOtherPortIndicators.indicators) {
-              (c as InOutPortIndicatorUI).IsInputOn = false;
-              (c as InOutPortIndicatorUI).IsOutputOn = false;
-            }
-          }));
+          }
         }
 
       }
