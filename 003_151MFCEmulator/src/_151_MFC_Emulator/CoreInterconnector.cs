@@ -73,14 +73,15 @@ namespace _151_MFC_Emulator
 
 					// All start work runs on this thread so callers do not block on the connection
 					// timeouts.
+					mStarted = true;
+
 					mThr = new Thread(__EntryPoint);
 					mThr.IsBackground = true;
 					mThr.Start();
-
-					mStarted = true;
 				}
 				catch
 				{
+					mStarted = false;
 					__ChangeState(State.Error, Messages.CoreStartError);
 				}
 			}
