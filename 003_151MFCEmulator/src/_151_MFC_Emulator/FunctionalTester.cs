@@ -451,7 +451,7 @@ namespace _151_MFC_Emulator
 
         private object mCS = new object();
         private bool mStarted;
-        private bool mStopPending;
+        private volatile bool mStopPending;
         private string mTestFolder = string.Empty;
         private MfcConfiguration mMfcCfg = MfcConfiguration.DefaultConfiguration();
         private Buffer[] mOutBuffers;
@@ -503,8 +503,8 @@ namespace _151_MFC_Emulator
         }
 
         /// <summary>
-        /// Blocks until the test thread ends. mStopPending is set but never read by the thread, so
-        /// this waits for the whole run.
+        /// Blocks until the test thread ends. The thread checks mStopPending between tests and
+        /// subtests and ends early.
         /// </summary>
         public void Stop()
         {
@@ -752,6 +752,9 @@ namespace _151_MFC_Emulator
             {
                 foreach (bool sendMode in sendModes)
                 {
+                    if (mStopPending)
+                        return false;
+
                     try
                     {
                         // Buffers are cleared before each send so output from the previous run is
@@ -803,6 +806,9 @@ namespace _151_MFC_Emulator
                 int successfulTests = 0;
                 foreach (TestInfo ti in mTests)
                 {
+                    if (mStopPending)
+                        break;
+
                     if (__ProcessTest(ti))
                         successfulTests++;
                     else
