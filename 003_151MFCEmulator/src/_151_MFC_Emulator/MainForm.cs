@@ -116,12 +116,13 @@ namespace _151_MFC_Emulator
         {
           __InitializeFunctionaltester();
 
-          // Starts the core from a background thread after a 500 ms wait, then marshals back with
+          // Starts the core from a background thread after waiting, in 500 ms steps, until the
+          // form's window handle exists, then marshals back with
           // Invoke. Invoke needs the form's window handle, and the constructor is still running at
           // this point. IsBackground keeps this thread from holding the process open on exit.
           new Thread(() =>
           {
-            Thread.Sleep(500);
+            do Thread.Sleep(500); while (!IsHandleCreated);
 
             Invoke(new MethodInvoker(() =>
             {
