@@ -45,8 +45,12 @@ namespace _151_MFC_Emulator
 				yield return new Port.ConfigurationEx(cfg, idx++);
 		}
 
-		public object Clone() =>
-			new MfcConfiguration() { Input = (Port.GroupConfiguration)this.Input.Clone(), InOut = (Port.GroupConfiguration)this.InOut.Clone(), Other = (Port.GroupConfiguration)this.Other.Clone() };
+		public object Clone()
+		{
+			var cfg = new MfcConfiguration() { Input = (Port.GroupConfiguration)this.Input.Clone(), InOut = (Port.GroupConfiguration)this.InOut.Clone(), Other = (Port.GroupConfiguration)this.Other.Clone() };
+			cfg.Groups = new Port.GroupConfiguration[] { cfg.Input, cfg.InOut, cfg.Other };
+			return cfg;
+		}
 
 		public bool IsSameStructure(MfcConfiguration cfg) => Input.IsSameStructure(cfg.Input) && InOut.IsSameStructure(cfg.InOut) && Other.IsSameStructure(cfg.Other);
 
@@ -69,7 +73,7 @@ namespace _151_MFC_Emulator
 			return mfc;
 		}
 
-		private Port.GroupConfiguration[] Groups { get; }
+		private Port.GroupConfiguration[] Groups { get; set; }
 
 		private class Default
 		{
