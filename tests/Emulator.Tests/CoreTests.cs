@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -14,7 +15,7 @@ namespace Emulator.Tests
 {
     /// <summary>
     /// The device stand-in plays the core, started by the emulator as cores\core.v1.exe from the
-    /// current folder. Both tests use the same pipe names, so they stay in one class (run in turn).
+    /// current folder. The tests use the same pipe names, so they stay in one class (run in turn).
     /// </summary>
     public class CoreTests
     {
@@ -80,6 +81,43 @@ namespace Emulator.Tests
             {
                 // Closing stops a core that is still running.
                 form.Close();
+            }
+        }
+
+        [Fact]
+        public void PipePorts_StartAgainAfterAPortFailedToOpen()
+        {
+            var cfg = new MfcConfiguration();
+            cfg.Input.Count = 1;
+            cfg.InOut.Count = 1;
+            foreach (var port in cfg.Input.PortConfiguration.Concat(cfg.InOut.PortConfiguration))
+                port.State = Port.State.InputActive | Port.State.OutputActive;
+            var ports = new PipePorts();
+
+            // Another server holds the output pipe's name, so the ports already opened are closed again.
+            using (new NamedPipeServerStream("Mfc.151.Emulator.PipePort.Output.ID0", PipeDirection.In, 1))
+                Assert.False(ports.Start(cfg, 1000));
+
+            Assert.True(ports.Start(cfg, 1000));
+            var clients = new[]
+            {
+                new NamedPipeClientStream(".", "Mfc.151.Emulator.PipePort.Input.ID0", PipeDirection.In),
+                new NamedPipeClientStream(".", "Mfc.151.Emulator.PipePort.Input.ID1", PipeDirection.In),
+                new NamedPipeClientStream(".", "Mfc.151.Emulator.PipePort.Output.ID0", PipeDirection.Out),
+            };
+            try
+            {
+                foreach (var client in clients)
+                    client.Connect(2000);
+                Assert.True(ports.WaitForAllPortsConnection(2000));
+                Thread.Sleep(300);
+                Assert.True(ports.SendMessage(0, "x"));
+            }
+            finally
+            {
+                ports.Stop();
+                foreach (var client in clients)
+                    client.Dispose();
             }
         }
 

@@ -67,10 +67,10 @@ namespace _151_MFC_Emulator
                     __ChangeState(State.Error, Messages.PipePortsStartError);
                     __Stop();
                     __Reset();
+                    return false;
                 }
 
-                // This line runs after the catch as well, so a failed thread start still ends with
-                // state Started and mStarted true.
+                // Reached only when the supervisor thread has started.
                 __ChangeState(State.Started, Messages.PipePortsStarted);
                 mStarted = true;
                 return true;
@@ -220,6 +220,7 @@ namespace _151_MFC_Emulator
                 {
                     // on error - stop all threads
                     for (int j = i; j >= 0; --j) mPorts[j].Stop(); 
+                    __Reset();
                     return false;
                 }
             }
@@ -399,7 +400,8 @@ namespace _151_MFC_Emulator
                     catch // all errors
                     {
                         // Any exception, including a closed pipe or a zero-byte read, ends the
-                        // worker. The error is not reported as State.Error.
+                        // worker. The error is reported as State.Error unless a stop was requested.
+                        if (!mStopPending) __ChangeState(State.Error, Messages.PipePortConnectionError);
                         mStopPending = true; // to inform out manager about main thread be fallen
                     }
                 }
