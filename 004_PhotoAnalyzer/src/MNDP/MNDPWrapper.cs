@@ -42,6 +42,8 @@ namespace MNDP
         {
             this.__Stop = true;
             this.__RequestThread = (Thread) null;
+            if (this.__Listener == null)
+                return;
             this.__Listener.MessageReady -= this.NewMessage;
             this.__Listener.Stop();
             this.__Listener = (MndpListener) null;
