@@ -277,9 +277,9 @@ namespace PhotoAnalyzer
 					// DTDs.
 					document.XmlResolver = null;
 					document.Load(ms);
-					// Takes the first child node as the root, which is the XML declaration when
-					// one is present. Any failure returns null rather than throwing.
-					XmlNode root = document.ChildNodes[0];
+					// Takes the document element as the root, skipping any XML declaration.
+					// Any failure returns null rather than throwing.
+					XmlNode root = document.DocumentElement;
 					List<DataNode> nodes = new List<DataNode>();
 					foreach (XmlNode node in root.ChildNodes)
 					{
