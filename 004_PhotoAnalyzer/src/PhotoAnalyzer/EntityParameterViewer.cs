@@ -81,7 +81,7 @@ namespace PhotoAnalyzer
                 }
                 catch
                 {
-                    e.DisplayText = selectedProperty.Parameter.ToString();
+                    e.DisplayText = selectedProperty.Parameter != null ? selectedProperty.Parameter.ToString() : "";
                     wrongVal = true;
                 }
             }
@@ -92,7 +92,7 @@ namespace PhotoAnalyzer
                 if (ComboBoxComment.SelectedIndex < 0)
                 {
                     var index = (selectedProperty as EnumProperty).Index;
-                    if (ComboBoxComment.Items.Count > index)
+                    if (index >= 0 && ComboBoxComment.Items.Count > index)
                         e.DisplayText = ComboBoxComment.Items[index].ToString();
                     wrongVal = true;
                 }
