@@ -224,6 +224,25 @@ namespace MfcDevice.Tests
         }
 
         [Fact]
+        public void GetVersion_WhileAnotherTransactionRuns_IsBusy()
+        {
+            // A listener that never accepts keeps the reboot waiting for its timeout.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            try
+            {
+                var outcome = Run(ic => { ic.Reboot(Ip, port); ic.GetVersion(Ip, port); });
+                Assert.Contains(MfcInterconnector.Messages.Busy, outcome.Messages);
+                Assert.Equal(Result.Error, outcome.Args.Result);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void NonSuccessStatus_EndsWithError()
         {
             // Without its profile file the stand-in answers /config with 404.

@@ -286,13 +286,19 @@ namespace PhotoAnalyzer
         }
 
         /// <summary>
-        /// GetVersion takes no permission and does not check the IP, yet __TerminateTransaction
-        /// still clears mBusy and can end another transaction's hold.
+        /// GetVersion takes the permission like the other transactions but does not check the IP.
         /// </summary>
         public async void GetVersion(string ip, int port)
         {
+            bool transactionPermission = __TryTakeTransactionPermission();
             try
             { 
+                if (!transactionPermission)
+                {
+                    __EmitMessage(Transaction.GetVersion, MfcInterconnector.Messages.Busy);
+                    return;
+                }
+
                 var checkConnectionTask = await __TryMakeRequest(() =>
                 {
                     return __CheckConnection(ip, port);
@@ -1036,11 +1042,11 @@ namespace PhotoAnalyzer
                             size = size,
                         };
 
-                        var result = __GetRequest((reader) =>
+                        var result = await __TryMakeRequest(() => __GetRequest((reader) =>
                         {
                             return __WriteAnswerToFile(memStream, reader);
 
-                        }, HttpUrl.Get(ip, port, HttpUrl.RequestType.Files), range);
+                        }, HttpUrl.Get(ip, port, HttpUrl.RequestType.Files), range));
                         if (result != Result.Ok)
                         {
                             return result;
@@ -1049,9 +1055,9 @@ namespace PhotoAnalyzer
                         pos += size;
                         remain -= size;
 
-                        // A short pause between range requests; the loop runs on the calling
-                        // context and blocks it while it waits.
-                        Thread.Sleep(10);
+                        // A short pause between range requests; it is awaited, so the calling
+                        // context is not blocked while it waits.
+                        await Task.Delay(10);
                     }
 
                     // Only .zip entries are saved, under the .mfc extension; if several exist, the
