@@ -98,8 +98,8 @@ namespace PhotoAnalyzer
             }
             else
             {
-                // With no lines mValues is left as it was, which can be null if no data was ever
-                // loaded.
+                // With no lines mValues is emptied so no earlier data remains.
+                mValues = new double[][] { };
                 mColumnSources = new __ColumnSourceDesc[] { };
             }
             __SyncDGVColumnSource(ColumnXSource);
@@ -287,7 +287,7 @@ namespace PhotoAnalyzer
         {
             // The preview is cleared before the early return, so with no data it stays empty.
             cDrawing1.DrawingObjects.Clear();
-            if (mLines == null)
+            if (mLines == null || mTrackSettings == null)
                 return;
 
             List<PointD>[] values = new List<PointD>[mTrackSettings.Length];
