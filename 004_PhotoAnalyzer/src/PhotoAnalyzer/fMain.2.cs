@@ -1277,8 +1277,8 @@ namespace PhotoAnalyzer
 		}
 
 		/// <summary>
-		/// Adds the checkboxes to the status strip but not to mSnappingCheckboxes, so
-		/// __SyncSnappingCheckBoxes does not update them.
+		/// Adds the checkboxes to the status strip and to mSnappingCheckboxes, so
+		/// __SyncSnappingCheckBoxes updates them.
 		/// </summary>
 		public void __AddSnappingCheckboxes(IEnumerable<SnapType> types)
 		{
@@ -1290,6 +1290,7 @@ namespace PhotoAnalyzer
 				chk.CheckedChanged += SnappingCheckbox_CheckedChanged;
 
 				statusStrip1.Items.Add(chk);
+				mSnappingCheckboxes.Add(chk);
 			}
 
 			__SyncSnappingCheckBoxes();
