@@ -60,7 +60,7 @@ public class TooltipXml : Form
     {
         public HelpDescription()
         {
-            Version = new Version();
+            Version = new Version(0, 0, 0);
         }
 
         [XmlAttribute("Major")]
