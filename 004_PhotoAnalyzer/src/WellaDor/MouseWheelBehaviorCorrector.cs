@@ -49,7 +49,7 @@ namespace WellaDor
             {
                 // LParam packs the screen cursor position, x in the low 16 bits and y in the high
                 // 16 bits, for both wheel messages.
-                IntPtr hWinUnderMouse = WindowFromPoint(new Point((int)m.LParam));
+                IntPtr hWinUnderMouse = WindowFromPoint(new Point(unchecked((int)m.LParam.ToInt64())));
                 // Returning false lets the message go on normally when the focused window is
                 // already under the cursor.
                 if (hWinUnderMouse == m.HWnd)
