@@ -152,8 +152,8 @@ namespace PhotoAnalyzerDrawing
             var controlPointsToDistances = new Dictionary<cDrawingControlPoint, int>();
             foreach (cDrawingControlPoint cp in Drawing.GetActiveControlPoints())
             {
-                PointD dist2 = cp.Location - drawingLocation;
-                double dist = dist2.Module * Drawing.ScaleFactor;
+                PointD offset = cp.Location - drawingLocation;
+                double dist = offset.Module * Drawing.ScaleFactor;
                 if (dist <= clickDistanceThrshold)
                 {
                     int idist = (int)(dist + 0.5);

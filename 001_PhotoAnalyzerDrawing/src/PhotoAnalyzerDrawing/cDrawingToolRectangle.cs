@@ -57,14 +57,14 @@ namespace PhotoAnalyzerDrawing
                 return;
             }
             Pen pen = args.GetSolidPen(mRectangle.Color);
-            PointF screepori = args.DrawingToScreen(mRectangle.Location).ToPointF();
+            PointF screenOrigin = args.DrawingToScreen(mRectangle.Location).ToPointF();
             // The opposite corner is Location plus Size; Size can be negative, so the corners are
             // not ordered.
-            PointF screensiz = args.DrawingToScreen(mRectangle.Location + mRectangle.Size).ToPointF();
-            args.Graphics.DrawLine(pen, screepori.X, screepori.Y, screensiz.X, screepori.Y);
-            args.Graphics.DrawLine(pen, screensiz.X, screepori.Y, screensiz.X, screensiz.Y);
-            args.Graphics.DrawLine(pen, screensiz.X, screensiz.Y, screepori.X, screensiz.Y);
-            args.Graphics.DrawLine(pen, screepori.X, screensiz.Y, screepori.X, screepori.Y);
+            PointF screenOppositeCorner = args.DrawingToScreen(mRectangle.Location + mRectangle.Size).ToPointF();
+            args.Graphics.DrawLine(pen, screenOrigin.X, screenOrigin.Y, screenOppositeCorner.X, screenOrigin.Y);
+            args.Graphics.DrawLine(pen, screenOppositeCorner.X, screenOrigin.Y, screenOppositeCorner.X, screenOppositeCorner.Y);
+            args.Graphics.DrawLine(pen, screenOppositeCorner.X, screenOppositeCorner.Y, screenOrigin.X, screenOppositeCorner.Y);
+            args.Graphics.DrawLine(pen, screenOrigin.X, screenOppositeCorner.Y, screenOrigin.X, screenOrigin.Y);
 
             args.DrawControlPoint(mRectangle.Location);
         }

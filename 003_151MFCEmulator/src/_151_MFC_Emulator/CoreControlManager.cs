@@ -32,7 +32,7 @@ namespace _151_MFC_Emulator
 		private bool mStopPending;
 		private bool mExternalStopRequest;
 
-		private static readonly string CoreConfigManagerPipeServerName = "Mfc.151.Emulator.CoreControlManager";
+		private static readonly string CoreControlManagerPipeServerName = "Mfc.151.Emulator.CoreControlManager";
 
 		private NamedPipeServerStream mPipeServer;
 		private AutoResetEvent mConnectedEvent = new AutoResetEvent(false);
@@ -58,7 +58,7 @@ namespace _151_MFC_Emulator
 
 					// Out-only, single-instance server; the core connects to it as the client and
 					// only reads the one-byte commands written here.
-					mPipeServer = new NamedPipeServerStream(CoreConfigManagerPipeServerName, PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+					mPipeServer = new NamedPipeServerStream(CoreControlManagerPipeServerName, PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
 				
 					mThr = new Thread(__EntryPoint);
 					mThr.IsBackground = true;

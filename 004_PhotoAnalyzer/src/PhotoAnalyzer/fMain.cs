@@ -996,11 +996,11 @@ namespace PhotoAnalyzer
                 {
                     try
                     {
-                        CALLEREX.Description.ProfileDescription stream = MfcProfileSaverLoader.LoadFromStream(sr.BaseStream);
-						mDefaultProfile = stream;
+                        CALLEREX.Description.ProfileDescription profile = MfcProfileSaverLoader.LoadFromStream(sr.BaseStream);
+						mDefaultProfile = profile;
 						// Depends on mLogic already existing; the constructor calls this only
 						// after creating Logic.
-						mLogic.ProfileDescription = stream;
+						mLogic.ProfileDescription = profile;
 						ReinitLogic();
 					}
 					catch
