@@ -64,7 +64,7 @@ namespace CALLEREX
                 case 16:
                     return (mode == CrcMode.MSBtoLSB) ? (uint)(0x8005) : (uint)0xA001;
                 case 32:
-                    return (mode == CrcMode.MSBtoLSB) ? (uint)0x4C11DB7 : (uint)0xEDB88320;
+                    return (mode == CrcMode.MSBtoLSB) ? (uint)0x4C11DB7 : 0xEDB88320;
                 default:
                     throw new System.ArgumentException("invalid crc size (" + crcSize + ")");
             }

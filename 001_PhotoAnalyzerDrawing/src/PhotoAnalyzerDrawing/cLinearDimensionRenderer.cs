@@ -289,7 +289,7 @@ namespace PhotoAnalyzerDrawing
 
             public override void ToBounds(BoundsCalculator boundsCalculator)
             {
-                boundsCalculator.Add((IEnumerable<PointD>)CreateQuadrangle());
+                boundsCalculator.Add(CreateQuadrangle());
             }
 
             public PointD[] CreateQuadrangle()
@@ -307,8 +307,7 @@ namespace PhotoAnalyzerDrawing
                     new PointD(-size.X, size.Y),
                 };
                 var M = MatrixD.Translation(Location) * MatrixD.Rotation(Rotation);
-                pts = M.TransformPoints(pts);
-                return pts;
+                return M.TransformPoints(pts);
             }
 
             public override bool IntersectsWithSegment(PointD start, PointD end)

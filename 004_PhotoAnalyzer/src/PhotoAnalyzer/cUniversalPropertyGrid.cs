@@ -210,7 +210,7 @@ namespace PhotoAnalyzer
 			{
 				if (!mSelectedItem.IsReadOnly)
 				{
-					InitCombobox((object[])(mSelectedItem.EnumValues), value, mSelectedItem);
+					InitCombobox(mSelectedItem.EnumValues, value, mSelectedItem);
 				}
 			}
 			else if (mSelectedItem.IsConvertible)
@@ -637,7 +637,7 @@ namespace PhotoAnalyzer
 							{
 								// Index-backed values are shown as the list entry at the stored
 								// position, not as the raw number.
-								value = ((object[])acc.EnumValues)[(int)acc.GetValue(mEditObject)];
+								value = acc.EnumValues[(int)acc.GetValue(mEditObject)];
 							}
 							else
 							{

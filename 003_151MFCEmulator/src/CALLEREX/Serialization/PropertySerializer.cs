@@ -376,7 +376,6 @@ namespace CALLEREX.Serialization
             // A converter on the property overrides any converter found through the property's
             // type.
             mTypeConverter = mPropertyDefinedTypeConverter != null ? mPropertyDefinedTypeConverter : GetTypeConverter(mPropertyInfo.PropertyType);
-            Type[] ti = propertyInfo.PropertyType.GetInterfaces();
             mObservableListType = GetObservableListInterface(propertyInfo.PropertyType);
             mObservablePropertyType = GetObservablePropertyType(propertyInfo.PropertyType);
             mListType = propertyInfo.PropertyType.IsGenericType && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) ? propertyInfo.PropertyType : propertyInfo.PropertyType.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IList<>));
