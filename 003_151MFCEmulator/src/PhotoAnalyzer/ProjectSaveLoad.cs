@@ -210,7 +210,7 @@ namespace PhotoAnalyzer
                 uint sizef = (uint)tmp.Length;
                 fs.Add(new SfsFile()
                 {
-                    filename = fname + ".zip",
+                    filename = fname + MfcInterconnector.Configuration.MfcProjectExt,
                     address = 0,
                     size = sizef,
                     file = tmp

@@ -1064,7 +1064,7 @@ namespace PhotoAnalyzer
                     // last one wins the path, and other files are read and then dropped.
                     if (System.IO.Path.GetExtension(file2.filename) == Configuration.MfcProjectExt)
                     {
-                        string destFilename = System.IO.Path.Combine(destFolder, System.IO.Path.GetFileNameWithoutExtension(file2.filename) + ".mfc");
+                        string destFilename = System.IO.Path.Combine(destFolder, System.IO.Path.GetFileNameWithoutExtension(file2.filename) + Constants.FileExt.ProjectZip);
 
                         using (FileStream fs = new FileStream(destFilename, FileMode.Create))
                         {

@@ -293,7 +293,7 @@ namespace PhotoAnalyzer
 					System.IO.FileInfo fi = new System.IO.FileInfo(data[0]);
 					// Only the first dropped file is checked. The extension test is
 					// case-sensitive, so ".MFC" is rejected.
-					if (fi.Extension == ".mfcprj" || fi.Extension == ".mfc")
+					if (fi.Extension == Constants.FileExt.ProjectSimple || fi.Extension == Constants.FileExt.ProjectZip)
 					{
 						e.Effect = DragDropEffects.Copy;
 						drag_drop_file = data[0];
@@ -563,7 +563,7 @@ namespace PhotoAnalyzer
 			ProjectData prjData = null;
 			// The archive must contain a .mfcprj file with the same base name as the zip, at the
 			// root of the archive.
-			string prj_path = Path.Combine(temp_dir_path, Path.GetFileNameWithoutExtension(filename)+".mfcprj");
+			string prj_path = Path.Combine(temp_dir_path, Path.GetFileNameWithoutExtension(filename)+Constants.FileExt.ProjectSimple);
 			CALLEREX.Description.ProfileDescription profile_description = null;
 			// Any exception here skips the Directory.Delete below, so the extracted files stay in
 			// the temp folder.
