@@ -17,9 +17,9 @@ using Result = PhotoAnalyzer.MfcInterconnector.Result;
 namespace MfcDevice.Tests
 {
     /// <summary>
-    /// Jobs P6, P7, P8 through MfcInterconnector against the device stand-in (stubs/MfcDevice),
-    /// started on a free loopback port. One class, so the interconnector singleton sees one
-    /// transaction at a time.
+    /// Device settings, scheme transfer and maintenance through MfcInterconnector against the
+    /// device stand-in (stubs/MfcDevice), started on a free loopback port. One class, so the
+    /// interconnector singleton sees one transaction at a time.
     /// </summary>
     public class DeviceTransactionTests
     {
@@ -113,7 +113,7 @@ namespace MfcDevice.Tests
         }
 
         [Fact]
-        public void P6_DeviceParametersAreReadAndWritten()
+        public void DeviceParametersAreReadAndWritten()
         {
             using (var device = new StandIn())
             {
@@ -136,7 +136,7 @@ namespace MfcDevice.Tests
         }
 
         [Fact]
-        public void P7_UploadWithVersionCheckRetryDownloadAndRemove()
+        public void UploadWithVersionCheckRetryDownloadAndRemove()
         {
             // The device's firmware is older than the project's profile (1.1.0).
             using (var device = new StandIn("--version", "1.0.0"))
@@ -171,7 +171,7 @@ namespace MfcDevice.Tests
         }
 
         [Fact]
-        public void P8_VersionRebootAndFirmwareUpdate()
+        public void VersionRebootAndFirmwareUpdate()
         {
             using (var device = new StandIn("--version", "2.3.4"))
             {

@@ -16,13 +16,13 @@ namespace PhotoAnalyzer.Tests
     /// <summary>
     /// Drives fMain through its own (private) handlers, as the menus and the canvas do.
     /// </summary>
-    public class MainFormJobsTests : IDisposable
+    public class MainFormTests : IDisposable
     {
         const BindingFlags All = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
         readonly fMain mForm;
         readonly string mDir = Path.Combine(Path.GetTempPath(), "pa_tests_" + Guid.NewGuid().ToString("N"));
 
-        public MainFormJobsTests()
+        public MainFormTests()
         {
             Directory.CreateDirectory(mDir);
             // fMain.Load reads the device IP list from the working directory; a valid one avoids its message box.
@@ -107,7 +107,7 @@ namespace PhotoAnalyzer.Tests
         }
 
         [Fact]
-        public void P2_BlocksPlacedFromThePaletteAndConnected()
+        public void BlocksPlacedFromThePaletteAndConnected()
         {
             var (a, b) = BuildScheme();
 
@@ -121,11 +121,11 @@ namespace PhotoAnalyzer.Tests
         [Theory]
         [InlineData(".mfcprj", ProjectFileType.Simple)]
         [InlineData(".mfc", ProjectFileType.Zip)]
-        public void P1_P11_ProjectSavedAndOpenedBack(string ext, ProjectFileType type)
+        public void ProjectSavedAndOpenedBack(string ext, ProjectFileType type)
         {
             var (a, b) = BuildScheme();
             ((EnumProperty)a.Entity["In::Baudrate"]).Index = 4;
-            // a background photo with its mapping (P11)
+            // a background photo with its mapping
             using (var bmp = new Bitmap(40, 30))
             using (var ms = new MemoryStream())
             {
@@ -167,7 +167,7 @@ namespace PhotoAnalyzer.Tests
         }
 
         [Fact]
-        public void P3_ParameterEditChangesTheEntityAndMarksTheProject()
+        public void ParameterEditChangesTheEntityAndMarksTheProject()
         {
             var a = PlaceBlock(0, new PointD(0, 0));
             Set("mPrjDescr", ProjectDescription.Empty);
@@ -179,7 +179,7 @@ namespace PhotoAnalyzer.Tests
         }
 
         [Fact]
-        public void P4_UndoAndRedoOfBlockPlacementAndParameterEdit()
+        public void UndoAndRedoOfBlockPlacementAndParameterEdit()
         {
             var a = PlaceBlock(0, new PointD(0, 0));
             EditEnumParameter(a.Entity, 2, 4);
@@ -197,7 +197,7 @@ namespace PhotoAnalyzer.Tests
         }
 
         [Fact]
-        public void P5_ZoomAndGrid()
+        public void ZoomAndGrid()
         {
             double scale = Drawing.ScaleFactor;
             Call("tsmiZoomIn_Click", null, null);
@@ -215,7 +215,7 @@ namespace PhotoAnalyzer.Tests
         }
 
         [Fact]
-        public void P9_SystemLogReportHoldsTheLog()
+        public void SystemLogReportHoldsTheLog()
         {
             var menu = Get<ToolStripMenuItem>("tsmiSysLogEnabled");
             if (!Logger.Instance().Enabled) Call("tsmiSysLogEnabled_Click", null, null);
