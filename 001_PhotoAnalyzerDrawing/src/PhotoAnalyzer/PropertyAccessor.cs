@@ -63,7 +63,7 @@ namespace PhotoAnalyzer
             return expr.Compile();
         }
 
-        protected void InitRecent()
+        protected void InitTypeInfo()
         {
             mIsComparable = typeof(IComparable).IsAssignableFrom(mPropertyType);
             mIsEnumerable = (mPropertyType.IsEnum);
@@ -89,7 +89,7 @@ namespace PhotoAnalyzer
                 mAction = BuildSetAccessor(mPropertyInfo.GetSetMethod());
             }
 
-            InitRecent();
+            InitTypeInfo();
         }
 
         public PropertyAccessor(string propertyName)
@@ -208,7 +208,7 @@ namespace PhotoAnalyzer
             return expr.Compile();
         }
 
-        protected void InitRecent()
+        protected void InitTypeInfo()
         {
             mIsComparable = typeof(IComparable).IsAssignableFrom(mPropertyType);
             mIsConvertible = typeof(IConvertible).IsAssignableFrom(mPropertyType);
@@ -227,7 +227,7 @@ namespace PhotoAnalyzer
             {
                 mSetter = BuildSetAccessor(propertyInfo.GetSetMethod());
             }
-            InitRecent();
+            InitTypeInfo();
         }
 
         public void SetValue(object obj, object value) { mSetter.Invoke(obj, value); }
@@ -267,7 +267,7 @@ namespace PhotoAnalyzer
                 accessor.mGetter = o => (getter != null && getMethod.Method.DeclaringType.IsInstanceOfType(o)) ? getter(o) : (object)getMethod();
             }
 
-            accessor.InitRecent();
+            accessor.InitTypeInfo();
             return accessor;
         }
 
@@ -291,9 +291,9 @@ namespace PhotoAnalyzer
                 accessor.mGetter = o => (getter != null && getMethod.Method.DeclaringType.IsInstanceOfType(o)) ? getter(o) : (object)getMethod();
             }
 
-            // InitRecent runs first so the string list then sets EnumValues; int is not an enum,
+            // InitTypeInfo runs first so the string list then sets EnumValues; int is not an enum,
             // so nothing is overwritten.
-            accessor.InitRecent();
+            accessor.InitTypeInfo();
             if(enumValues != null)
                 accessor.mEnumValues = enumValues.Cast<object>().ToArray();
             accessor.isIndex = (enumValues != null);
