@@ -35,18 +35,18 @@ namespace MNDP
             this.__RequestThread = new Thread(new ParameterizedThreadStart(MNDPWrapper.__StaticRequestThreadEntryPoint));
             // A background thread does not keep the process alive if Disconnect is never called.
             this.__RequestThread.IsBackground = true;
-            this.__RequestThread.Start((object) this);
+            this.__RequestThread.Start(this);
         }
 
         public void Disconnect()
         {
             this.__Stop = true;
-            this.__RequestThread = (Thread) null;
+            this.__RequestThread = null;
             if (this.__Listener == null)
                 return;
             this.__Listener.MessageReady -= this.NewMessage;
             this.__Listener.Stop();
-            this.__Listener = (MndpListener) null;
+            this.__Listener = null;
         }
 
         public bool SendRequest()
