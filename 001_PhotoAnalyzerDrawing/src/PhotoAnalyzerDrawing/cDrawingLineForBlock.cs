@@ -328,7 +328,6 @@ namespace PhotoAnalyzerDrawing
 					throw new ArgumentException("invalid control point index");
 				mPoints[pt.Index].Location = kv.Value;
 			}
-			mUpdateBounds = true;
 			OnObjectChanged();
 			return true;
 		}
