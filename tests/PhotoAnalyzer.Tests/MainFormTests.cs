@@ -92,6 +92,28 @@ namespace PhotoAnalyzer.Tests
             return (a, b);
         }
 
+        /// <summary>Answers the dialogs that open next, one action each in order, from a timer that runs in their modal loops.</summary>
+        void Answer(params Action<Form>[] answers)
+        {
+            var queue = new Queue<Action<Form>>(answers);
+            var timer = new Timer { Interval = 100 };
+            var answered = new HashSet<Form> { mForm };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !answered.Contains(f));
+                if (dialog == null) return;
+                answered.Add(dialog);
+                var answer = queue.Dequeue();
+                if (queue.Count == 0) timer.Dispose();
+                // later, so that a dialog which the answer opens gets its own tick
+                dialog.BeginInvoke(new Action(() => answer(dialog)));
+            };
+            timer.Start();
+        }
+
+        static IEnumerable<Control> ControlsOf(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(ControlsOf(x)));
+        static void Press(Form dialog, string text) => ControlsOf(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == text).PerformClick();
+
         /// <summary>EntityParameterViewer: pick an option of an enum row and end the edit.</summary>
         void EditEnumParameter(Entity entity, int row, int option)
         {
@@ -279,6 +301,29 @@ namespace PhotoAnalyzer.Tests
 
             Assert.Equal(popped.Length, (int)type.GetProperty("Count").GetValue(stack));
             Assert.Equal(popped, popped.Select(_ => (int)type.GetMethod("Pop").Invoke(stack, null)).ToArray());
+        }
+
+        [Fact]
+        public void SaveThatFailsBeforeNewKeepsTheProjectUnsaved()
+        {
+            BuildScheme();
+            string file = Path.Combine(mDir, "plant" + Constants.FileExt.ProjectZip);
+            using (new FileStream(file, FileMode.Create, FileAccess.ReadWrite, FileShare.None)) // the save can't write it
+            {
+                Answer(d => Press(d, "Yes"),
+                       d =>
+                       {
+                           ControlsOf(d).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = file;
+                           Press(d, "Save");
+                       },
+                       d => Press(d, "OK"), // replace the file
+                       d => Press(d, "OK")); // the save's error
+
+                Assert.False((bool)Call("__CreateNewProjectWithConfirmation", false));
+            }
+
+            Assert.Equal(2, Logic.EntityCollection.Count);
+            Assert.True(Get<ProjectDescription>("mPrjDescr").UnsavedChanges);
         }
     }
 }

@@ -637,7 +637,7 @@ namespace PhotoAnalyzer
 			try
 			{
 				// The description is replaced before the save runs; if SaveProject throws, the
-				// name and type still point to the new file.
+				// name and type still point to the new file, and the project stays unsaved.
 				mPrjDescr = new ProjectDescription(mPrjDescr.Profile,
 					projectFileType, newProjectName, false);
 				__UpdateCaption();
@@ -651,6 +651,8 @@ namespace PhotoAnalyzer
 			}
 			catch (Exception ex)
 			{
+				mPrjDescr.UnsavedChanges = true;
+				__UpdateCaption();
 				MessageBox.Show(ex.Message, null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 
@@ -1933,9 +1935,7 @@ namespace PhotoAnalyzer
 			MfcSaveFileDialog saveDlg = new MfcSaveFileDialog();
 			if(saveDlg.ShowDialog() == DialogResult.OK)
 			{
-				__SaveProjectWithName(saveDlg.FileName, saveDlg.FileType);
-
-				return true;
+				return __SaveProjectWithName(saveDlg.FileName, saveDlg.FileType);
 			}
 
 			return false;
