@@ -325,5 +325,26 @@ namespace PhotoAnalyzer.Tests
             Assert.Equal(2, Logic.EntityCollection.Count);
             Assert.True(Get<ProjectDescription>("mPrjDescr").UnsavedChanges);
         }
+
+        [Fact]
+        public void PaletteItemDroppedAfterAProjectFileLeavesTheScheme()
+        {
+            BuildScheme();
+            string file = Path.Combine(mDir, "plant" + Constants.FileExt.ProjectZip);
+            Assert.True((bool)Call("__SaveProjectWithName", file, ProjectFileType.Zip));
+            Action<IDataObject> drop = data =>
+            {
+                Call("CDrawing1_DragEnter", Drawing, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.None));
+                Call("CDrawing1_DragDrop", Drawing, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+            };
+            drop(new DataObject(DataFormats.FileDrop, new[] { file }));
+            Assert.Equal(2, Logic.EntityCollection.Count);
+            PlaceBlock(0, new PointD(0, 200));
+
+            drop(new DataObject(Get<ListView>("listView1").Items[0]));
+
+            Assert.Equal(3, Logic.EntityCollection.Count);
+            Assert.True(Get<ProjectDescription>("mPrjDescr").UnsavedChanges);
+        }
     }
 }

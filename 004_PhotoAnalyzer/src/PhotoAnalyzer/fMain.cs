@@ -266,7 +266,10 @@ namespace PhotoAnalyzer
 		private void CDrawing1_DragDrop(object sender, DragEventArgs e)
 		{
 			// drag_drop_file is set only by OnDragEnter, and only for .mfcprj or .mfc files; a
-			// drop that OnDragEnter never accepted reuses the previous value or null.
+			// palette item dropped here is no file, and the entity tool places it.
+			if (!e.Data.GetDataPresent(DataFormats.FileDrop)) return;
+			// As File > Open, unsaved changes are offered for saving first.
+			if (!__CloseProjectWithConfirmation(false)) return;
 			__LoadProjectWithName(drag_drop_file, MfcOpenFileDialog.FileNameToFileType(drag_drop_file));
 		}
 	
