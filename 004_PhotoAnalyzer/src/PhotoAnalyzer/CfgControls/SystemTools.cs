@@ -347,8 +347,8 @@ namespace PhotoAnalyzer.CfgControls
             item.SubItems.Add(mndpItem.BoardName).Name = DeviceProperties.Board;
             item.SubItems.Add(mndpItem.Version).Name = DeviceProperties.Version;
             item.SubItems.Add(mndpItem.MacAddressDelimited).Name = DeviceProperties.MacAaddress;
-            item.SubItems.Add(mndpItem.UnicastAddress).Name = DeviceProperties.UnicastAddress;
             item.SubItems.Add(mndpItem.IpAddress).Name = DeviceProperties.IpAddress;
+            item.SubItems.Add(mndpItem.UnicastAddress).Name = DeviceProperties.UnicastAddress;
             item.SubItems.Add(mndpItem.NetworkMask).Name = DeviceProperties.NetworkMask;
             item.SubItems.Add(mndpItem.Gateway).Name = DeviceProperties.Gateway;
             item.ToolTipText = "Double-click to add IP address to Device IP list";
