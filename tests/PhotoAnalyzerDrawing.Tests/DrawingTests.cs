@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -193,6 +194,36 @@ namespace PhotoAnalyzerDrawing.Tests
             Assert.Equal(new PointD(20, -15), d.Center);
             Assert.Null(d.TemporaryTool);
             Assert.Same(pointer, d.Tool);
+        }
+
+        [Fact]
+        public void Segment_handle_moves_a_point_of_its_own_segment()
+        {
+            var line = new cDrawingLineForBlock();
+            // only the segment from point 2 to point 3 is vertical, so it gets the one handle
+            line.Points.InsertRange(0, new[] { new PointD(0, 0), new PointD(10, 5), new PointD(20, 7), new PointD(20, 17), new PointD(30, 17) });
+            line.UpdateControlPoints();
+            var handle = line.GetControlPoints().Single();
+
+            line.MoveControlPointsTo(new[] { new KeyValuePair<cDrawingControlPoint, PointD>(handle, new PointD(25, 12)) });
+
+            Assert.Equal(new PointD(0, 0), line.Points[0]);
+            Assert.Equal(new PointD(25, 12), line.Points[2]);
+        }
+
+        [Fact]
+        public void Property_comparer_sorts_null_values_first()
+        {
+            var assembly = typeof(PhotoAnalyzer.PropertyAccessor).Assembly;
+            var item = typeof(KeyValuePair<string, int>);
+            var accessor = Activator.CreateInstance(assembly.GetType("PhotoAnalyzer.PropertyAccessor`1").MakeGenericType(item), "Key");
+            var comparer = (IComparer<KeyValuePair<string, int>>)
+                Activator.CreateInstance(assembly.GetType("PhotoAnalyzer.PropertyComparer`1").MakeGenericType(item), accessor);
+            var items = new[] { new KeyValuePair<string, int>("b", 1), new KeyValuePair<string, int>(null, 2), new KeyValuePair<string, int>("a", 3) };
+
+            Array.Sort(items, comparer);
+
+            Assert.Equal(new[] { 2, 3, 1 }, items.Select(i => i.Value));
         }
     }
 }

@@ -447,28 +447,25 @@ namespace PhotoAnalyzerDrawing
 		public void UpdateControlPoints()
 		{
 			mControlPoints.Clear();
-			int index = 0;
 			// The handles get LinePath after Location, so placing them raises no change event;
-			// their Index counts handles, not positions in mPoints.
+			// their Index is the position in mPoints of the segment's first point.
 			for (int i = 1; i < mPoints.Count - 2; i++)
 			{
 				if (mPoints[i].Location.X == mPoints[i + 1].Location.X)
 				{
 					ControlPoint p = new ControlPoint();
 					p.Location = new PointD(mPoints[i].Location.X, (mPoints[i].Location.Y + mPoints[i + 1].Location.Y) / 2);
-					p.Index = index;
+					p.Index = i;
 					p.LinePath = this;
 					mControlPoints.Add(p);
-					index++;
 				}
 				else if (mPoints[i].Location.Y == mPoints[i + 1].Location.Y)
 				{
 					ControlPoint p = new ControlPoint();
 					p.Location = new PointD((mPoints[i].Location.X + mPoints[i + 1].Location.X) / 2, mPoints[i].Location.Y);
-					p.Index = index;
+					p.Index = i;
 					p.LinePath = this;
 					mControlPoints.Add(p);
-					index++;
 				}
 			}
 		}
