@@ -347,4 +347,23 @@ namespace PhotoAnalyzer.Tests
             Assert.True(Get<ProjectDescription>("mPrjDescr").UnsavedChanges);
         }
     }
+
+    public class PropertyGridTests
+    {
+        public class Note { public string Text { get; set; } }
+
+        [Fact]
+        public void ClickOnALongTextValuePlacesTheCaret()
+        {
+            using (var grid = new cUniversalPropertyGrid { Size = new Size(600, 100), EditObject = new Note { Text = new string('x', 40) } })
+            {
+                var value = grid.GetValueRect(0);
+                typeof(cUniversalPropertyGrid).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, value.Left + 20, value.Top + 5, 0) });
+
+                var box = Assert.Single(grid.Controls.OfType<TextBox>());
+                Assert.InRange(box.SelectionStart, 1, 32);
+            }
+        }
+    }
 }

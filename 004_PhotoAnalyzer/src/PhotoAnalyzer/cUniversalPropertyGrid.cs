@@ -489,9 +489,10 @@ namespace PhotoAnalyzer
 
 
 							// Measures each character separately so the caret can be placed at the
-							// character the click fell on.
+							// character the click fell on. GDI+ measures at most 32 ranges, so only
+							// the first 32 characters are measured.
 							List<CharacterRange> ranges = new List<CharacterRange>();
-							for (int q = 0; q < text.Length; q++)
+							for (int q = 0; q < text.Length && q < 32; q++)
 							{
 								ranges.Add(new CharacterRange(q, 1));
 							}
