@@ -141,11 +141,10 @@ namespace PhotoAnalyzer
 
         public int Compare(T x, T y)
         {
-            // A null property value throws NullReferenceException on lhs; a null rhs goes to
-            // CompareTo.
+            // A null property value sorts before any other value.
             var lhs = (IComparable)mAccessor.GetValue(x);
             var rhs = (IComparable)mAccessor.GetValue(y);
-            return mMultiplier * lhs.CompareTo(rhs);
+            return mMultiplier * System.Collections.Comparer.Default.Compare(lhs, rhs);
         }
 
         private PropertyAccessor<T> mAccessor;
